@@ -1,0 +1,68 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Data.Objects;
+using VALDETEC.Toolkit.Utility;
+using VALDETEC.Toolkit.Sys;
+
+namespace VALDETEC.Toolkit.Data
+{
+    public static class DbTreeUtil
+    {
+        public static void SetTree(IDbStringTreeNode treeField, IObjectSet objectSet)
+        {
+            treeField.IsLeaf = 1;
+            treeField.Layer = GetLayer(treeField, objectSet);
+        }
+
+        private static string AddLayer(string value)
+        {
+            int i = int.Parse(value, ObjectUtil.SysCulture) + 1;
+            return i.ToString(ObjectUtil.SysCulture).PadLeft(3, '0');
+        }
+
+        public static string GetLayer(IDbStringTreeNode treeField, IObjectSet objectSet)
+        {
+            string fieldString;
+            if (treeField.RootId == treeField.ParentId)
+            {
+                fieldString = "Max(Substring(it.Layer, 1, 3))";
+
+                var query = objectSet.Fetch(fieldString, null);
+                using (var records = query.Execute(MergeOption.AppendOnly))
+                {
+                    var record = records.FirstOrDefault();
+                    string value = record[0].ToString();
+                    if (string.IsNullOrEmpty(value))
+                        return "000";
+                    return AddLayer(value);
+                }
+            }
+            else
+            {
+                var builder = EntityParamBuilder.CreateEqualSql("Id", XmlDataType.String, treeField.ParentId);
+                ObjectResult results = objectSet.Fetch(builder);
+                object obj;
+                using (results)
+                {
+                    obj = EnumerableUtil.First(results);
+                }
+                IDbTreeNode item = obj.Convert<IDbTreeNode>();
+                if (item.IsLeaf == 1)
+                    item.IsLeaf = 0;
+                string layer = item.Layer;
+                fieldString = string.Format(ObjectUtil.SysCulture,
+                    "Max(Substring(it.Layer, {0}, 3))", layer.Length + 1);
+                var query = objectSet.Fetch(fieldString, null);
+                using (var records = query.Execute(MergeOption.AppendOnly))
+                {
+                    var record = records.FirstOrDefault();
+                    string value = record[0].ToString();
+                    if (string.IsNullOrEmpty(value))
+                        return layer + "000";
+                    return layer + AddLayer(value.Substring(value.Length - 3));
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+using VALDETEC.Toolkit.Data;
+using VALDETEC.Toolkit.Sys;
+using VALDETEC.Toolkit.Utility;
+using System.Linq;
+
+namespace VALDETEC.Toolkit.Decoder
+{
+
+    public class EntityEasySearch<TContext, TEntity> : BaseEntityEasySearch<TEntity>
+        where TContext : VALDETEC.Toolkit.Data.TkObjectContext, new()
+        where TEntity : BaseEntityObject
+    {
+        #region Search
+        private IEntitySearch fSearch;
+
+        public IEntitySearch Search
+        {
+            get { return this.fSearch; }
+            set { this.fSearch = value; }
+        }
+        #endregion Search
+
+
+        public override object FindByKey(object key)
+        {
+            using (TContext ctx = new TContext())
+            {
+                IParamBuilder pb = EntityParamBuilder.CreateEqualSql(this.IdField.FieldName, this.IdField.DataType, key);
+                var result = ctx.Query<TEntity>(pb);
+                TEntity findItem = result.Single();
+                return findItem;
+            }
+        }
+
+        public EntityEasySearch()
+        {
+        }
+    }
+
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+    public sealed class EntityEasySearchAttribute : BasePlugInAttribute
+    {
+        public EntityEasySearchAttribute(string regName)
+            : base(regName)
+        {
+
+        }
+
+
+    }
+}
