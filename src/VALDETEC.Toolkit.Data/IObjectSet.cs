@@ -22,7 +22,7 @@ namespace VALDETEC.Toolkit.Data
         /// </summary>
         /// <param name="builder">查询的条件</param>
         /// <param name="sort">排序规则</param>
-        ObjectResult Fetch(IParamBuilder builder, SortDescriptionCollection sort);
+        ObjectResult Fetch(IParamBuilder builder, SortDescriptionCollection sort = null);
 
         /// <summary>
         /// 执行查询
@@ -30,6 +30,6 @@ namespace VALDETEC.Toolkit.Data
         /// <param name="projection">映射的列,如p.Name,p.Id</param>
         /// <param name="builder">查询的条件</param>
         /// <param name="sort">排序规则</param>
-        ObjectQuery<DbDataRecord> Fetch(string projection, IParamBuilder builder, SortDescriptionCollection sort);
+        ObjectQuery<DbDataRecord> Fetch(string projection, IParamBuilder builder, SortDescriptionCollection sort = null);
     }
 }

@@ -166,7 +166,7 @@ namespace VALDETEC.Toolkit.Data {
         private void InsertData<T>(ObjectSet<T> set, IEnumerable<T> data) where T : EntityObject {
             foreach(var item in data) {
                 set.AddObject(item);
-                UpdatingObject(set, item, UpdateKind.Add);
+                UpdatingObject(set, item, UpdateKind.Insert);
             }
         }
 
@@ -176,7 +176,7 @@ namespace VALDETEC.Toolkit.Data {
                 ObjectStateEntry entry = ObjectStateManager.GetObjectStateEntry(item);
                 entry.ChangeState(EntityState.Modified);
 
-                UpdatingObject(set, item, UpdateKind.Modify);
+                UpdatingObject(set, item, UpdateKind.Update);
             }
         }
 

@@ -33,8 +33,17 @@ namespace VALDETEC.Toolkit.Decoder
             }
         }
 
+        protected override System.Collections.IList FastSearch(SearchField searchType, string value, int topCount, System.Collections.Generic.IEnumerable<RefEventArgs> argsList)
+        {
+            IFieldInfo field = searchType == SearchField.Id ? this.IdField : this.NameField;
+            IParamBuilder builder = this.fSearch.Search(this, searchType, field, value);
+            using (TContext ctx = new TContext())
+                return ctx.FetchData<TEntity>(builder, null, 0, topCount).ToList();
+        }
+
         public EntityEasySearch()
         {
+            this.fSearch = ClassicEntitySearch.Search;
         }
     }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using VALDETEC.Toolkit.Sys;
+using VALDETEC.Toolkit.Utility;
 
 namespace VALDETEC.Toolkit.Data
 {

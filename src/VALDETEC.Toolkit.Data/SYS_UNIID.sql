@@ -1,0 +1,6 @@
+-- DbContext.GetUniId 使用的计数器表
+CREATE TABLE SYS_UNIID
+(
+    UI_NAME  VARCHAR(100) NOT NULL PRIMARY KEY,
+    UI_VALUE INT          NOT NULL
+);

@@ -1,0 +1,11 @@
+using System;
+
+namespace VALDETEC.Toolkit.Decoder
+{
+    /// <summary>
+    /// 参照的参数
+    /// </summary>
+    public class RefEventArgs : EventArgs
+    {
+    }
+}

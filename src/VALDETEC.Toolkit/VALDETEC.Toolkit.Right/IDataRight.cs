@@ -1,0 +1,9 @@
+namespace VALDETEC.Toolkit.Right
+{
+    /// <summary>
+    /// 数据权限
+    /// </summary>
+    public interface IDataRight
+    {
+    }
+}
