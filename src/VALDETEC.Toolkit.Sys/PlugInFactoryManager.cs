@@ -63,10 +63,23 @@ namespace VALDETEC.Toolkit.Sys
             return result.ToArray();
         }
 
+        // 类型的字段或基类所在的程序集不存在时（如没有WPF的平台），类型无法加载，不能作为插件
+        private static bool IsPlugIn(Type baseClass, Type type)
+        {
+            try
+            {
+                return type.IsClass && !type.IsAbstract && ObjectUtil.IsSubType(baseClass, type);
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
+        }
+
         private static IEnumerable<RegItem> GetCodePlugIns(Type factoryType, Type[] types)
         {
             foreach (CodePlugInAttribute codePlugIn in factoryType.GetCustomAttributes(typeof(CodePlugInAttribute), false))
-                foreach (Type type in types.Where(type => type.IsClass && !type.IsAbstract && ObjectUtil.IsSubType(codePlugIn.BaseClass, type)))
+                foreach (Type type in types.Where(type => IsPlugIn(codePlugIn.BaseClass, type)))
                 {
                     Attribute attribute = Attribute.GetCustomAttribute(type, codePlugIn.AttributeType, false);
                     if (attribute != null)
@@ -82,8 +95,8 @@ namespace VALDETEC.Toolkit.Sys
             XmlPlugInBaseClassAttribute xmlBase = AttributeUtil.GetCustomAttribute<XmlPlugInBaseClassAttribute>(factoryType);
             if (xmlBase != null)
                 baseClasses.Add(xmlBase.BaseClass);
-            return types.Where(type => !type.IsAbstract && AttributeUtil.GetCustomAttribute<XmlBaseClassAttribute>(type) != null
-                && baseClasses.Any(baseClass => ObjectUtil.IsSubType(baseClass, type)));
+            return types.Where(type => AttributeUtil.GetCustomAttribute<XmlBaseClassAttribute>(type) != null
+                && baseClasses.Any(baseClass => IsPlugIn(baseClass, type)));
         }
 
         /// <summary>
