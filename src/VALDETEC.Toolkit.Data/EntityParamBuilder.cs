@@ -192,7 +192,7 @@ namespace VALDETEC.Toolkit.Data
             IParamBuilder builder1 = CreateStartsWithSql(fieldName, XmlDataType.String, fieldName + "1", 
                 value.ToLower(ObjectUtil.SysCulture));
             IParamBuilder builder2 = CreateStartsWithSql(fieldName, XmlDataType.String, fieldName + "2", 
-                value.ToLower(ObjectUtil.SysCulture));
+                value.ToUpper(ObjectUtil.SysCulture));
             IParamBuilder temp = CreateSql(CreatePySql(fieldName, value));
             IParamBuilder builder = CreateParamBuilderWithOr(builder1, builder2, temp);
             return builder;

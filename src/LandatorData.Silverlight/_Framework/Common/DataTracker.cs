@@ -219,7 +219,8 @@ namespace VALDETEC.Toolkit.Data
         public EntityState GetStatus(TView view)
         {
             EntityState state = EntityState.Unchanged;
-            fDataChangeTracker.TryGetValue(view.Index, out state);
+            if (!fDataChangeTracker.TryGetValue(view.Index, out state))
+                state = EntityState.Unchanged;
             return state;
         }
 
