@@ -93,12 +93,20 @@ namespace VALDETEC.Toolkit.Sys
                 fInstances[attribute.RegName] = instance;
         }
 
-        // 读取配置目录下XML_PATH子目录中的所有Xml插件
+        // 第一次使用时读取Xml插件，多个线程同时使用时只读取一次
         private void LoadXml()
         {
-            if (fXmlLoaded)
-                return;
-            fXmlLoaded = true;
+            lock (fXmlClasses)
+                if (!fXmlLoaded)
+                {
+                    fXmlLoaded = true;
+                    ReadXmlFiles();
+                }
+        }
+
+        // 读取配置目录下XML_PATH子目录中的所有Xml插件
+        private void ReadXmlFiles()
+        {
             FieldInfo pathField = GetType().GetField("XML_PATH", BindingFlags.Public | BindingFlags.Static);
             if (pathField == null || AbstractGlobalVariable.Current == null)
                 return;
