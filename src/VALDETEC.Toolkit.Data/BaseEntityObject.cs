@@ -16,11 +16,25 @@ namespace VALDETEC.Toolkit.Data
     {
         [NonSerialized]
         private IObjectView fObjectView;
+        [NonSerialized]
+        private bool fHasChanged;
 
         /// <summary>
-        /// 子表的数据是否发生变化
+        /// 子表的数据是否发生变化，变化时通知对象所在的列表这一行被修改了
         /// </summary>
-        public bool HasChanged { get; set; }
+        public bool HasChanged
+        {
+            get
+            {
+                return fHasChanged;
+            }
+            set
+            {
+                fHasChanged = value;
+                if (value && fObjectView != null)
+                    fObjectView.NotifyModified();
+            }
+        }
 
         /// <summary>
         /// 对象对应的视图

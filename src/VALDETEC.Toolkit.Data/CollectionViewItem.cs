@@ -32,7 +32,6 @@ namespace VALDETEC.Toolkit.Data
                 if (fFactory != value && value != null)
                 {
                     fFactory = value;
-                    fFactory.Changed += ChildListChanged;
                     fIsUsed = true;
                 }
             }
@@ -51,6 +50,7 @@ namespace VALDETEC.Toolkit.Data
                 TkDebug.AssertNotNull(Factory, string.Format(ObjectUtil.SysCulture, "没有给表名为{0}指定ICollectionViewFactory", Attribute.TableName), this);
 
                 fList = Factory.CreateView(Attribute.CreateRelation(obj));
+                fFactory.Changed += ChildListChanged;
                 fCollectionView = fList.CreateView().Convert<CollectionView>();
 
                 TkDebug.AssertNotNull(fCollectionView, string.Format(ObjectUtil.SysCulture, "类型为{0}的Creator没有创建相应的ICollectionView", Factory.GetType()), this);

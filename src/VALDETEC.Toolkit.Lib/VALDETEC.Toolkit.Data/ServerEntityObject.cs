@@ -16,7 +16,7 @@ namespace VALDETEC.Toolkit.Data {
         #region Fields
 
         [NonSerialized]
-        private readonly Dictionary<string, ChildRelation> fRelations;
+        private Dictionary<string, ChildRelation> fRelations;
 
         #endregion
         #region Constructors
@@ -44,6 +44,19 @@ namespace VALDETEC.Toolkit.Data {
         }
 
         #endregion
+
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context) {
+            fRelations = new Dictionary<string, ChildRelation>();
+        }
+
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context) {
+            if(!String.IsNullOrEmpty(ChildData)) {
+                ChildDeltaList.AddRange(WcfUtil.Deserialize<ChildDeltaDataList>(ChildData, EntityTypeResolver.AllSimpleChangedDataTypes));
+            }
+        }
+
         #region ISerializable Members
 
         /// <summary>

@@ -268,6 +268,8 @@ namespace VALDETEC.Toolkit.Data
          this.fNewCount = 0;
 
          this.fCache.Refresh();
+         this.fRootNodes = null;
+         this.OnPropertyChanged("RootNodes");
       }
 
       public void MoveTop(ITreeNode sourceNode)
