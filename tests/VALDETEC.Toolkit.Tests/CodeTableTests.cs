@@ -1,10 +1,10 @@
 using System;
 using System.Data;
+using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using Mono.Data.Sqlite;
 using VALDETEC.Toolkit.Data;
 using VALDETEC.Toolkit.Decoder;
 using VALDETEC.Toolkit.Stubs;
@@ -34,10 +34,10 @@ namespace VALDETEC.Toolkit.Tests
             TestGlobalVariable.Create("CodeTable/area.xml", DB_CODE_TABLE_XML);
             CodeTable codeTable = PlugInFactoryManager.CreateInstance<CodeTable>("CodeTable", "T5_DbArea");
             DataSet dataSet = new DataSet();
-            using (SqliteConnection connection = new SqliteConnection("Data Source=:memory:"))
+            using (SQLiteConnection connection = new SQLiteConnection("Data Source=:memory:"))
             {
                 connection.Open();
-                using (SqliteCommand command = new SqliteCommand(AREA_SQL, connection))
+                using (SQLiteCommand command = new SQLiteCommand(AREA_SQL, connection))
                     command.ExecuteNonQuery();
                 using (DbContext context = new DbContext(null, connection))
                 using (SqlSelector selector = new SqlSelector(context, dataSet))

@@ -1,6 +1,6 @@
 using System.Data;
+using System.Data.SQLite;
 using System.IO;
-using Mono.Data.Sqlite;
 using VALDETEC.Toolkit.Data;
 using VALDETEC.Toolkit.Utility;
 using Xunit;
@@ -9,9 +9,9 @@ namespace VALDETEC.Toolkit.Tests
 {
     public class UniIdTests
     {
-        private static SqliteConnection CreateDatabase()
+        private static SQLiteConnection CreateDatabase()
         {
-            var connection = new SqliteConnection("Data Source=" + Path.GetTempFileName());
+            var connection = new SQLiteConnection("Data Source=" + Path.GetTempFileName());
             connection.Open();
             using (var command = connection.CreateCommand())
             {

@@ -72,7 +72,7 @@ namespace VALDETEC.Toolkit.Data
                 tkContext = context.CreateDbContext();
                 string sql = fIndexSqlBuilder.GetIndexSql(Builder, SortDescriptions, data);
                 object count = DataSetUtil.ExecuteScalar(sql, tkContext);
-                return (int)count;
+                return count.Value<int>();
             }
             finally
             {
