@@ -29,17 +29,10 @@ namespace VALDETEC.Toolkit.Tests
             Directory.CreateDirectory(folder);
             AppDomain.CurrentDomain.SetData("DataDirectory", folder);
             TestGlobalVariable.Create().UserInfo = new UserInfo { UserId = "7" };
-            Execute(Tables.Concat(inserts).ToArray());
-        }
-
-        public static object Execute(params string[] sqls)
-        {
-            object result = null;
             using (var context = new TkEntities())
             using (DbContext db = context.CreateDbContext())
-                foreach (string sql in sqls)
-                    result = DataSetUtil.ExecuteScalar(sql, db);
-            return result;
+                foreach (string sql in Tables.Concat(inserts))
+                    DataSetUtil.ExecuteScalar(sql, db);
         }
     }
 }
