@@ -15,7 +15,7 @@ namespace VALDETEC.Toolkit.Data
             treeField.Layer = GetLayer(treeField, objectSet);
         }
 
-        private static string AddLayer(string value)
+        internal static string AddLayer(string value)
         {
             int i = int.Parse(value, ObjectUtil.SysCulture) + 1;
             return i.ToString(ObjectUtil.SysCulture).PadLeft(3, '0');

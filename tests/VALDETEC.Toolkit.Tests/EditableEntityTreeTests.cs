@@ -26,17 +26,17 @@ namespace VALDETEC.Toolkit.Tests
             public readonly List<string> Received = new List<string>();
 
             public DeptTree()
-                : base("000")
+                : base(String.Empty)
             {
             }
 
             public override string RootParentId => "0";
 
-            private static Model.Dept Row(string id, string name, string layer, string parentId) =>
-                new Model.Dept { Id = id, Name = name, Layer = layer, ParentId = parentId };
+            public static Model.Dept Row(string id, string name, string layer, string parentId, short isLeaf = 0) =>
+                new Model.Dept { Id = id, Name = name, Layer = layer, ParentId = parentId, IsLeaf = isLeaf };
 
             public override Model.Dept[] FetchTree(string rootLayer) =>
-                Rows.Where(row => row.Layer.StartsWith(rootLayer, StringComparison.Ordinal)).Select(row => Row(row.Id, row.Name, row.Layer, row.ParentId)).ToArray();
+                Rows.Where(row => row.Layer.StartsWith(rootLayer, StringComparison.Ordinal)).Select(row => Row(row.Id, row.Name, row.Layer, row.ParentId, row.IsLeaf)).ToArray();
 
             public override void Save(IChangedData<Model.Dept> changedData)
             {
@@ -47,8 +47,8 @@ namespace VALDETEC.Toolkit.Tests
                 }
                 foreach (Model.Dept dept in changedData.ModifiedData)
                 {
-                    Received.Add($"~{dept.Id}/{dept.Name}");
-                    Rows.Single(row => row.Id == dept.Id).Name = dept.Name;
+                    Received.Add($"~{dept.Id}/{dept.Name}/{dept.Layer}/{dept.ParentId}/{dept.IsLeaf}");
+                    Rows[Rows.FindIndex(row => row.Id == dept.Id)] = Row(dept.Id, dept.Name, dept.Layer, dept.ParentId, dept.IsLeaf);
                 }
                 foreach (Model.Dept dept in changedData.DeletedData)
                 {
@@ -88,9 +88,39 @@ namespace VALDETEC.Toolkit.Tests
             Assert.Empty(Child(Root(), "sales").Children);
 
             view.Delete(Child(Root(), "finance dept"), true);
-            Assert.Equal(new[] { "~2/finance dept", "+New.1/audit/000002/1", "-2", "-3" }, tree.Received);
+            Assert.Equal(new[] { "~2/finance dept/000000/1/0", "+New.1/audit/000002/1", "-2", "-3" }, tree.Received);
             Assert.Equal(new[] { "audit", "sales" }, Names(Root().Children));
             Assert.Equal(CollectionStatus.None, view.CurrentStatus);
+        }
+
+        [Fact]
+        public void MovingAndSortingNodes_SavesTheNewParentsLayersAndLeafFlags()
+        {
+            var tree = new DeptTree();
+            tree.Rows.Add(DeptTree.Row("5", "ledger", "000000000000", "3"));
+            ITreeView view = tree;
+            ITreeNode Root() => tree.RootNodes.Cast<ITreeNode>().Single(node => node.Name == "head office");
+            void Saved(params string[] rows)
+            {
+                Assert.Equal(rows, tree.Received);
+                tree.Received.Clear();
+            }
+
+            view.Move(Child(Root(), "finance"), Child(Root(), "sales"));
+            // the old parent keeps a child: its leaf flag is left as it is
+            Saved("~4/sales/000001/1/0", "~2/finance/000001000/4/0", "~3/accounts/000001000000/2/0", "~5/ledger/000001000000000/3/0");
+            Assert.Equal(new[] { "sales" }, Names(Root().Children));
+            Assert.Equal(new[] { "accounts" }, Names(Child(Child(Root(), "sales"), "finance").Children));
+
+            view.MoveTop(Child(Child(Root(), "sales"), "finance"));
+            Saved("~4/sales/000001/1/1", "~2/finance/001/0/0", "~3/accounts/001000/2/0", "~5/ledger/001000000/3/0");
+            Assert.Equal(new[] { "finance", "head office" }, Names(tree.RootNodes));
+
+            ITreeNode finance = tree.RootNodes.Cast<ITreeNode>().Single(node => node.Name == "finance");
+            view.Sort(finance, TreeNodeMoveDirection.Up);
+            Saved("~2/finance/000/0/0", "~3/accounts/000000/2/0", "~5/ledger/000000000/3/0", "~1/head office/001/0/0", "~4/sales/001001/1/1");
+            view.Sort(Root(), TreeNodeMoveDirection.Down);
+            Saved();
         }
     }
 }

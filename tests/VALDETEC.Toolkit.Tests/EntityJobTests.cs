@@ -42,6 +42,10 @@ namespace VALDETEC.Toolkit.Tests
             Assert.Equal(new[] { 1 }, second.Select(order => order.Id));
             Assert.Equal(5, EntityHelper.Count<TkEntities, Order>());
             Assert.Equal(3, EntityHelper.Count<TkEntities, Order>(builder));
+            // a condition joined from blank parts reads every row
+            IParamBuilder blank = EntityParamBuilder.CreateParamBuilder(EntityParamBuilder.Empty, EntityParamBuilder.Empty);
+            Assert.Equal(new[] { 5, 4 }, EntityHelper.FetchFirstPage<TkEntities, Order>(blank, ByAmountDesc, 2, out count).Select(order => order.Id));
+            Assert.Equal(5, count);
             // without a sort the key, descending
             Assert.Equal(new[] { 5, 4, 3, 2, 1 }, EntityHelper.FetchData<TkEntities, Order>(null, null, 0, 0).Select(order => order.Id));
         }

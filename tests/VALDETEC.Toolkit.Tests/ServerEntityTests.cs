@@ -4,6 +4,7 @@ using System.Linq;
 using System.Security;
 using System.Text.RegularExpressions;
 using VALDETEC.Toolkit.Data;
+using VALDETEC.Toolkit.Sys;
 using VALDETEC.Toolkit.Tests.Model;
 using Xunit;
 
@@ -105,6 +106,38 @@ namespace VALDETEC.Toolkit.Tests
 
             Assert.Equal("1:child:000000:1,d1:root:000:0", string.Join(",", EntityHelper.FetchData<TkEntities, Model.Dept>(null, null, 0, 0)
                 .OrderBy(dept => dept.Id, StringComparer.Ordinal).Select(dept => dept.Id + ":" + dept.Name + ":" + dept.Layer + ":" + dept.IsLeaf)));
+        });
+
+        /// <summary>
+        /// A program's department tree read and saved straight through the context of SA_DEPT.
+        /// </summary>
+        private sealed class DeptDirectTree : DirectEntityTree<Model.Dept, string>
+        {
+            public override string RootParentId => "0";
+        }
+
+        [Fact]
+        public void DirectEntityTree_ReadsAndSavesThroughTheContextOfItsTable() => OnServer(() =>
+        {
+            EntityDatabase.Create("INSERT INTO SA_DEPT VALUES ('d1', 'root', '000', 0, '0'), ('d2', 'child', '000000', 1, 'd1'), ('d3', 'other', '001', 1, '0')",
+                "INSERT INTO SYS_UNIID VALUES ('SA_DEPT', 10)");
+            var tree = new DeptDirectTree();
+            ITreeView view = tree;
+            ITreeNode Root(string name) => tree.RootNodes.Cast<ITreeNode>().Single(node => node.Name == name);
+            BaseObjectView<Model.Dept> Editing() => (BaseObjectView<Model.Dept>)view.CurrentView;
+            Assert.Equal("child", Root("root").Children.Cast<ITreeNode>().Single().Name);
+
+            view.AddChild(Root("other"));
+            Editing()["Name"] = "new";
+            view.Save();
+            view.Modify(Root("other"));
+            Editing()["Name"] = "renamed";
+            view.Save();
+            view.Delete(Root("root"), true);
+
+            // the new row's layer: the next after the greatest at its depth over the whole table
+            Assert.Equal("11:new:001001:1:d3,d3:renamed:001:0:0", string.Join(",", EntityHelper.FetchData<TkEntities, Model.Dept>(null, null, 0, 0)
+                .OrderBy(dept => dept.Id, StringComparer.Ordinal).Select(dept => dept.Id + ":" + dept.Name + ":" + dept.Layer + ":" + dept.IsLeaf + ":" + dept.ParentId)));
         });
     }
 }

@@ -266,7 +266,7 @@ namespace VALDETEC.Toolkit.Data {
 
         public Int32 Count<T>(IParamBuilder builder) where T : EntityObject {
             var set = GetObjectSet<T>();
-            if(builder == null || builder == EntityParamBuilder.Empty) {
+            if(EntityParamBuilder.IsEmpty(builder)) {
                 return set.Count();
             }
 
@@ -316,7 +316,7 @@ namespace VALDETEC.Toolkit.Data {
 
         public ObjectQuery<T> Query<T>(IParamBuilder builder) where T : EntityObject {
             var set = GetObjectSet<T>();
-            if(builder == null || builder == EntityParamBuilder.Empty) {
+            if(EntityParamBuilder.IsEmpty(builder)) {
                 return set;
             }
 

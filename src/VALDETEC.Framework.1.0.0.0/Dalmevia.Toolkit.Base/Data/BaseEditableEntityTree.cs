@@ -280,11 +280,67 @@ namespace VALDETEC.Toolkit.Data
       public void Move(ITreeNode sourceNode, ITreeNode destNode)
       {
          TkDebug.Assert(CurrentStatus == CollectionStatus.None, MULTIPLE_OPERATION_MESSAGE, this);
+
+         EntityTreeNode<TEntity, TKey> source = sourceNode as EntityTreeNode<TEntity, TKey>;
+         EntityTreeNode<TEntity, TKey> dest = destNode as EntityTreeNode<TEntity, TKey>;
+         if (source.ParentId != this.RootParentId)
+         {
+            EntityTreeNode<TEntity, TKey> oldParent = source.Parent as EntityTreeNode<TEntity, TKey>;
+            this.fCache.RemoveChild(oldParent, source);
+            if (oldParent.ChildCount == 0)
+               this.SetIsLeaf(oldParent, 1);
+         }
+
+         //新的Layer为目标结点的Layer加上其子结点中最大一段的下一段
+         String destLayer = dest == null ? String.Empty : dest.Entity.Layer;
+         String maxSegment = (from EntityTreeNode<TEntity, TKey> node in this.GetChildNodes(dest == null ? this.RootParentId : dest.Id)
+                            where node != source
+                            select node.Entity.Layer.Substring(node.Entity.Layer.Length - 3)).Max();
+         this.fCache.AddChild(dest, source);
+         if (dest != null)
+            this.SetIsLeaf(dest, 0);
+         this.SetLayer(source, destLayer + (maxSegment == null ? "000" : DbTreeUtil.AddLayer(maxSegment)));
+
+         this.Save();
       }
 
       public void Sort(ITreeNode node, TreeNodeMoveDirection direct)
       {
          TkDebug.Assert(CurrentStatus == CollectionStatus.None, MULTIPLE_OPERATION_MESSAGE, this);
+
+         EntityTreeNode<TEntity, TKey> current = node as EntityTreeNode<TEntity, TKey>;
+         List<EntityTreeNode<TEntity, TKey>> siblings = (from EntityTreeNode<TEntity, TKey> innNode in this.GetChildNodes(current.ParentId)
+                                                         orderby innNode.Entity.Layer
+                                                         select innNode).ToList();
+         Int32 index = siblings.IndexOf(current) + (direct == TreeNodeMoveDirection.Up ? -1 : 1);
+         if (index < 0 || index >= siblings.Count)
+            return;
+
+         EntityTreeNode<TEntity, TKey> other = siblings[index];
+         String layer = current.Entity.Layer;
+         this.SetLayer(current, other.Entity.Layer);
+         this.SetLayer(other, layer);
+
+         this.Save();
+      }
+
+      private void SetIsLeaf(EntityTreeNode<TEntity, TKey> node, Int16 isLeaf)
+      {
+         node.Entity.IsLeaf = isLeaf;
+         this.fTracker.Modify(node.View);
+      }
+
+      /// <summary>
+      /// 设置结点的Layer，其后代结点的Layer随之改变
+      /// </summary>
+      private void SetLayer(EntityTreeNode<TEntity, TKey> rootNode, String layer)
+      {
+         Int32 length = rootNode.Entity.Layer.Length;
+         this.fCache.Do(rootNode, true, innNode =>
+         {
+            innNode.Entity.Layer = layer + innNode.Entity.Layer.Substring(length);
+            this.fTracker.Modify(innNode.View);
+         });
       }
       #endregion
 

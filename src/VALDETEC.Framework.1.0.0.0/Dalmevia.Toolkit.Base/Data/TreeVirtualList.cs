@@ -49,7 +49,7 @@ namespace VALDETEC.Toolkit.Data
          {
             foreach (EntityTreeNode<TEntity, TKey> node in rootNode.Children)
             {
-               action(node);
+               this.Do(node, isRecursive, action);
             }
          }
       }
