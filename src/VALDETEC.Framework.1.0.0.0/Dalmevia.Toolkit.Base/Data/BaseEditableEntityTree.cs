@@ -294,8 +294,8 @@ namespace VALDETEC.Toolkit.Data
          //新的Layer为目标结点的Layer加上其子结点中最大一段的下一段
          String destLayer = dest == null ? String.Empty : dest.Entity.Layer;
          String maxSegment = (from EntityTreeNode<TEntity, TKey> node in this.GetChildNodes(dest == null ? this.RootParentId : dest.Id)
-                            where node != source
-                            select node.Entity.Layer.Substring(node.Entity.Layer.Length - 3)).Max();
+                              where node != source
+                              select node.Entity.Layer.Substring(node.Entity.Layer.Length - 3)).Max();
          this.fCache.AddChild(dest, source);
          if (dest != null)
             this.SetIsLeaf(dest, 0);
