@@ -20,7 +20,6 @@ namespace VALDETEC.Toolkit.Data {
             fList = new EntityVirtualList<TContext, TEntity>(factory, MaxBlockCount, BlockSize) { PlaceholderPosition = PlaceholderPosition };
             if (fTempHandler != null) {
                 fList.Changed += fTempHandler;
-                fTempHandler = null;
             }
             return fList;
         }
@@ -29,12 +28,12 @@ namespace VALDETEC.Toolkit.Data {
 
         public override event EventHandler<ListChangedEventArgs> Changed {
             add {
-                if (fList == null)
-                    fTempHandler = value;
-                else
+                fTempHandler += value;
+                if (fList != null)
                     fList.Changed += value;
             }
             remove {
+                fTempHandler -= value;
                 if (fList != null)
                     fList.Changed -= value;
             }

@@ -53,7 +53,7 @@ namespace VALDETEC.Toolkit.Data
                 string layer = item.Layer;
                 fieldString = string.Format(ObjectUtil.SysCulture,
                     "Max(Substring(it.Layer, {0}, 3))", layer.Length + 1);
-                var query = objectSet.Fetch(fieldString, null);
+                var query = objectSet.Fetch(fieldString, EntityParamBuilder.CreateStartsWithSql("Layer", XmlDataType.String, layer));
                 using (var records = query.Execute(MergeOption.AppendOnly))
                 {
                     var record = records.FirstOrDefault();

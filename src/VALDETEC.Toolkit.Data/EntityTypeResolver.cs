@@ -108,8 +108,9 @@ namespace VALDETEC.Toolkit.Data
             if (fCurrent != null)
                 return;
 
-            fCurrent = new EntityTypeResolver();
-            fCurrent.InternalInitialize(appPath, InitialServerObject);
+            EntityTypeResolver resolver = new EntityTypeResolver();
+            resolver.InternalInitialize(appPath, InitialServerObject);
+            fCurrent = resolver;
         }
 
         [MethodImpl(MethodImplOptions.Synchronized)]
@@ -118,8 +119,9 @@ namespace VALDETEC.Toolkit.Data
             if (fCurrent != null)
                 return;
 
-            fCurrent = new EntityTypeResolver();
-            fCurrent.InternalInitialize(appPath, InitialClientObject);
+            EntityTypeResolver resolver = new EntityTypeResolver();
+            resolver.InternalInitialize(appPath, InitialClientObject);
+            fCurrent = resolver;
         }
 
         public static Tuple<Type, Type> GetTypes(string tableName)

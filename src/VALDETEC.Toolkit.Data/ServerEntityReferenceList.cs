@@ -50,7 +50,12 @@ namespace VALDETEC.Toolkit.Data
         {
             Tuple<string, string, EntityReference> item;
             if (fDictionary.TryGetValue(relationShipName, out item))
+            {
                 fManager.InitializeRelatedReference<T>(item.Item1, item.Item2, value);
+                Tuple<string, string, EntityReference> newItem = Tuple.Create<string, string, EntityReference>(item.Item1, item.Item2, value);
+                fList[fList.IndexOf(item)] = newItem;
+                fDictionary[relationShipName] = newItem;
+            }
         }
 
         public void LoadData()

@@ -84,8 +84,8 @@ namespace VALDETEC.Toolkit.Tests
             EntityHelper.Save<TkEntities, Model.Dept>(new SimpleChangedData<Model.Dept>(List(new Model.Dept { Name = "root 3", ParentId = "0" }, new Model.Dept { Name = "child of 1", ParentId = "d1" }), null, null));
 
             Model.Dept[] depts = EntityHelper.FetchData<TkEntities, Model.Dept>(null, null, 0, 0);
-            // the next layer after the greatest one at that level, over the whole table
-            Assert.Equal("1:002:1,2:000001:1,d1:000:0,d2:001:0,d3:001000:1",
+            // the next layer after the greatest one under the same parent
+            Assert.Equal("1:002:1,2:000000:1,d1:000:0,d2:001:0,d3:001000:1",
                 string.Join(",", depts.OrderBy(dept => dept.Id, StringComparer.Ordinal).Select(dept => dept.Id + ":" + dept.Layer + ":" + dept.IsLeaf)));
         }
 
@@ -127,6 +127,29 @@ namespace VALDETEC.Toolkit.Tests
 
             Assert.Equal("11:new,5:renamed,4:d,3:c,2:b", Rows());
             Assert.False(list.HasChanged);
+        }
+
+        [Fact]
+        public void ViewListCreators_KeepTheirChangedHandlersOnEveryListTheyCreate()
+        {
+            EntityDatabase.Create("INSERT INTO SA_CODE VALUES ('01', 'a', 'A')");
+            IViewListCreator[] creators = { new ChildEntityViewListCreator<TkEntities, Code>(null, null, 2, 2),
+                new SingleEntityViewListCreator<TkEntities, Code> { MaxBlockCount = 2, BlockSize = 2 } };
+
+            foreach (IViewListCreator creator in creators)
+            {
+                var fired = new List<string>();
+                EventHandler<Data.ListChangedEventArgs> Handler(string name) => (sender, e) => fired.Add(name);
+                EventHandler<Data.ListChangedEventArgs> dropped = Handler("dropped");
+                creator.Changed += Handler("first");
+                creator.Changed += dropped;
+                creator.Changed -= dropped;
+                creator.CreateView(null);
+                creator.Changed += Handler("later");
+                creator.CreateView(null).RemoveAt(0);
+
+                Assert.Equal(new[] { "first", "later" }, fired);
+            }
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Objects.DataClasses;
 using System.Linq;
 using System.Security;
 using System.Text.RegularExpressions;
@@ -89,6 +90,13 @@ namespace VALDETEC.Toolkit.Tests
             Assert.Equal(20, EntityHelper.FetchData<TkEntities, Order>(null, null, 0, 0).Single().Amount);
             Assert.Equal("5:1:renamed,7:1:new", string.Join(",", EntityHelper.FetchData<TkEntities, OrderLine>(null, null, 0, 0)
                 .OrderBy(line => line.Id).Select(line => line.Id + ":" + line.OrderId + ":" + line.Name)));
+
+            // a reference that a contract sets replaces the registered one
+            var line = new OrderLine();
+            var reference = new EntityReference<Order>();
+            line.AddEntityReference<Order>("Order_Lines", "Order");
+            line.InitializeReference("Order_Lines", reference);
+            Assert.Same(reference, line.GetReference<Order>("Order_Lines"));
         });
 
         [Fact]
@@ -135,8 +143,8 @@ namespace VALDETEC.Toolkit.Tests
             view.Save();
             view.Delete(Root("root"), true);
 
-            // the new row's layer: the next after the greatest at its depth over the whole table
-            Assert.Equal("11:new:001001:1:d3,d3:renamed:001:0:0", string.Join(",", EntityHelper.FetchData<TkEntities, Model.Dept>(null, null, 0, 0)
+            // the new row's layer: the first under its parent
+            Assert.Equal("11:new:001000:1:d3,d3:renamed:001:0:0", string.Join(",", EntityHelper.FetchData<TkEntities, Model.Dept>(null, null, 0, 0)
                 .OrderBy(dept => dept.Id, StringComparer.Ordinal).Select(dept => dept.Id + ":" + dept.Name + ":" + dept.Layer + ":" + dept.IsLeaf + ":" + dept.ParentId)));
         });
     }

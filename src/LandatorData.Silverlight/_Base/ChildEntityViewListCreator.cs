@@ -65,7 +65,6 @@ namespace VALDETEC.Toolkit.Data
             if (fTempHandler != null)
             {
                 fList.Changed += fTempHandler;
-                fTempHandler = null;
             }
             return fList;
         }
@@ -76,13 +75,13 @@ namespace VALDETEC.Toolkit.Data
         {
             add
             {
-                if (fList == null)
-                    fTempHandler += value;
-                else
+                fTempHandler += value;
+                if (fList != null)
                     fList.Changed += value;
             }
             remove
             {
+                fTempHandler -= value;
                 if (fList != null)
                     fList.Changed -= value;
             }

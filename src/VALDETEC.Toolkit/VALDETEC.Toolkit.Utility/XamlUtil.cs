@@ -23,6 +23,7 @@ namespace VALDETEC.Toolkit.Decoder
                     catch (Exception e)
                     {
                         Trace.WriteLine(e.Message);
+                        throw;
                     }
                 }
             }

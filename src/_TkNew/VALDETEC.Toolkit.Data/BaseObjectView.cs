@@ -82,7 +82,7 @@ namespace VALDETEC.Toolkit.Data {
 
         internal void SetValue(PropertyDescriptor propertyDescriptor, object value) {
             object oldV = GetValue(propertyDescriptor);
-            if (oldV != value) {
+            if (!Equals(oldV, value)) {
                 fNewValueColl[propertyDescriptor] = value;
                 OnPropertyChanged(propertyDescriptor.Name);
             }

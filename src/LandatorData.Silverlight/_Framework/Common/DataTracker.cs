@@ -124,6 +124,8 @@ namespace VALDETEC.Toolkit.Data
                     {
                         var dic = GetChangedData(state);
                         dic.Remove(index);
+                        if (fDataChangeTracker.Count == 0)
+                            OnChanged(new ListChangedEventArgs(false));
                     }
                     break;
                 case EntityState.Modified:

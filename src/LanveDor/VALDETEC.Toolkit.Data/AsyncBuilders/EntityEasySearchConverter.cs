@@ -39,10 +39,10 @@ namespace VALDETEC.Toolkit.Decoder
                 BaseEntityEasySearch search = PlugInFactoryManager.CreateInstance<BaseEntityEasySearch>(EntityEasySearchPlugInFactory.REG_NAME, regName);
                 return search;
             }
-            catch
+            catch (Exception ex)
             {
+                throw new NotSupportedException(ex.Message, ex);
             }
-            return base.ConvertFrom(context, culture, value);
         }
     }
 }
