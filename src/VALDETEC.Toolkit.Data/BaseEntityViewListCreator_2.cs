@@ -8,7 +8,7 @@ namespace VALDETEC.Toolkit.Data {
         where TContext : TkObjectContext, new()
         where TEntity : BaseEntityObject, new() {
         private EntityObjectVirtualList<TEntity> fList;
-        private EventHandler<ListChangedEventArgs> fTempHandler;
+        private EventHandler<ListChangedEventArgs> fChangedHandlers;
 
         protected BaseEntityViewListCreator() {
             TableName = TableNameAttribute.GetTableName(typeof(TEntity), true);
@@ -18,8 +18,8 @@ namespace VALDETEC.Toolkit.Data {
             IParamBuilder parameter = EntityParamBuilder.MergeQueryBuilder(builder, Builder);
             IPageDataProviderFactory<TEntity> factory = CreatePageDataProviderFactory(parameter);
             fList = new EntityVirtualList<TContext, TEntity>(factory, MaxBlockCount, BlockSize) { PlaceholderPosition = PlaceholderPosition };
-            if (fTempHandler != null) {
-                fList.Changed += fTempHandler;
+            if (fChangedHandlers != null) {
+                fList.Changed += fChangedHandlers;
             }
             return fList;
         }
@@ -28,12 +28,12 @@ namespace VALDETEC.Toolkit.Data {
 
         public override event EventHandler<ListChangedEventArgs> Changed {
             add {
-                fTempHandler += value;
+                fChangedHandlers += value;
                 if (fList != null)
                     fList.Changed += value;
             }
             remove {
-                fTempHandler -= value;
+                fChangedHandlers -= value;
                 if (fList != null)
                     fList.Changed -= value;
             }

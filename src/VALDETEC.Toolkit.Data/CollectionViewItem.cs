@@ -58,7 +58,7 @@ namespace VALDETEC.Toolkit.Data
             return fCollectionView;
         }
 
-        public void AddToDetalDataList(ChildDeltaDataList list)
+        public void AddToDeltaDataList(ChildDeltaDataList list)
         {
             if (fIsUsed && fList != null)
                 list.AddChildDeltaData(Attribute.TableName, fList.CreateEnumerableChangedData());

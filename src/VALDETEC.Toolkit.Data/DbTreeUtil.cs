@@ -47,10 +47,10 @@ namespace VALDETEC.Toolkit.Data
                 {
                     obj = EnumerableUtil.First(results);
                 }
-                IDbTreeNode item = obj.Convert<IDbTreeNode>();
-                if (item.IsLeaf == 1)
-                    item.IsLeaf = 0;
-                string layer = item.Layer;
+                IDbTreeNode parent = obj.Convert<IDbTreeNode>();
+                if (parent.IsLeaf == 1)
+                    parent.IsLeaf = 0;
+                string layer = parent.Layer;
                 fieldString = string.Format(ObjectUtil.SysCulture,
                     "Max(Substring(it.Layer, {0}, 3))", layer.Length + 1);
                 var query = objectSet.Fetch(fieldString, EntityParamBuilder.CreateStartsWithSql("Layer", XmlDataType.String, layer));

@@ -119,8 +119,8 @@ namespace VALDETEC.Toolkit.Data
             {
                 if (i > 1)
                     builder.Append(" AND ");
-                char zm = char.ToUpper(vChar, ObjectUtil.SysCulture);
-                int index = zm - 'A';
+                char letter = char.ToUpper(vChar, ObjectUtil.SysCulture);
+                int index = letter - 'A';
                 string sChar;
                 string eChar;
                 if ((index >= 0) && (index < 26))
@@ -189,12 +189,12 @@ namespace VALDETEC.Toolkit.Data
 
         public static IParamBuilder CreatePyBuilder(string fieldName, string value)
         {
-            IParamBuilder builder1 = CreateStartsWithSql(fieldName, XmlDataType.String, fieldName + "1", 
+            IParamBuilder lowerBuilder = CreateStartsWithSql(fieldName, XmlDataType.String, fieldName + "1", 
                 value.ToLower(ObjectUtil.SysCulture));
-            IParamBuilder builder2 = CreateStartsWithSql(fieldName, XmlDataType.String, fieldName + "2", 
+            IParamBuilder upperBuilder = CreateStartsWithSql(fieldName, XmlDataType.String, fieldName + "2", 
                 value.ToUpper(ObjectUtil.SysCulture));
-            IParamBuilder temp = CreateSql(CreatePySql(fieldName, value));
-            IParamBuilder builder = CreateParamBuilderWithOr(builder1, builder2, temp);
+            IParamBuilder pyBuilder = CreateSql(CreatePySql(fieldName, value));
+            IParamBuilder builder = CreateParamBuilderWithOr(lowerBuilder, upperBuilder, pyBuilder);
             return builder;
         }
 
@@ -222,9 +222,9 @@ namespace VALDETEC.Toolkit.Data
                 ++j;
                 StringUtil.JoinStringItem(builder, i++, "(" + sql + ")", linkOperator);
 
-                DbParameterList temp = iParam.Parameters;
-                TkDebug.Assert((temp != null), string.Format(ObjectUtil.SysCulture, "builders参数第{0}个IParamBuilder调用的GetParameters返回是空，这是不允许的", j), iParam);
-                resultParam.Parameters.Add(temp);
+                DbParameterList parameters = iParam.Parameters;
+                TkDebug.Assert((parameters != null), string.Format(ObjectUtil.SysCulture, "builders参数第{0}个IParamBuilder调用的GetParameters返回是空，这是不允许的", j), iParam);
+                resultParam.Parameters.Add(parameters);
             }
             resultParam.Sql = builder.ToString();
             return resultParam;
@@ -264,11 +264,11 @@ namespace VALDETEC.Toolkit.Data
 
         public static ObjectParameter[] GetParams(IParamBuilder builder)
         {
-            DbParameterList p = builder.Parameters;
-            ObjectParameter[] parameters = new ObjectParameter[p.Count];
+            DbParameterList paramList = builder.Parameters;
+            ObjectParameter[] parameters = new ObjectParameter[paramList.Count];
             int i = 0;
             ObjectParameter parameter;
-            foreach (DbParameter item in p.List)
+            foreach (DbParameter item in paramList.List)
             {
                 parameter = new ObjectParameter(item.FieldName, item.FieldValue);
                 parameters[i++] = parameter;

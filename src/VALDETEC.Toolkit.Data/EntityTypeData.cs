@@ -18,9 +18,9 @@ namespace VALDETEC.Toolkit.Data
         public EntityTypeData(Type type)
         {
             Keys = new List<string>();
-            PropertyInfo[] propertys = type.GetProperties(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+            PropertyInfo[] properties = type.GetProperties(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
             EdmScalarPropertyAttribute edmAttribute;
-            foreach (PropertyInfo property in propertys)
+            foreach (PropertyInfo property in properties)
             {
                 edmAttribute = AttributeUtil.GetCustomAttribute<EdmScalarPropertyAttribute>(property);
                 if (edmAttribute != null && edmAttribute.EntityKeyProperty)

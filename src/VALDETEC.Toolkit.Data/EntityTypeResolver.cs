@@ -18,7 +18,7 @@ namespace VALDETEC.Toolkit.Data
     {
         private static EntityTypeResolver fCurrent;
 
-        private static readonly Type EntityType = typeof(WcfClientObject);
+        private static readonly Type ClientObjectType = typeof(WcfClientObject);
 
         private static readonly Type SimpleType = typeof(SimpleChangedData<>);
 
@@ -36,15 +36,15 @@ namespace VALDETEC.Toolkit.Data
         #region Static Methods
         private static void InitialServerObject(Type[] allTypes, Dictionary<string, Tuple<Type, Type>> dictionary)
         {
-            IEnumerable<Type> otherTypes = allTypes.Where(item => ObjectUtil.IsSubType(typeof(TkObjectContext), item));
-            TkObjectContext entityTypes;
+            IEnumerable<Type> contextTypes = allTypes.Where(item => ObjectUtil.IsSubType(typeof(TkObjectContext), item));
+            TkObjectContext context;
             string tableName;
-            foreach (Type type in otherTypes)
+            foreach (Type type in contextTypes)
             {
-                entityTypes = ObjectUtil.CreateObject(type).Convert<TkObjectContext>();
-                using (entityTypes)
+                context = ObjectUtil.CreateObject(type).Convert<TkObjectContext>();
+                using (context)
                 {
-                    foreach (Type item in entityTypes.EntityTypes)
+                    foreach (Type item in context.EntityTypes)
                     {
                         tableName = TableNameAttribute.GetTableName(item, true);
                         dictionary.Add(tableName, new Tuple<Type, Type>(type, item));
@@ -57,7 +57,7 @@ namespace VALDETEC.Toolkit.Data
         {
             foreach (Type type in allTypes)
             {
-                if (!ObjectUtil.IsSubType(EntityType, type))
+                if (!ObjectUtil.IsSubType(ClientObjectType, type))
                     continue;
 
                 TableNameAttribute attribute = AttributeUtil.GetCustomAttribute<TableNameAttribute>(type);
@@ -71,11 +71,11 @@ namespace VALDETEC.Toolkit.Data
         private void InternalInitialize(string appPath, Action<Type[], Dictionary<string, Tuple<Type, Type>>> initialAction)
         {
             var names = Directory.EnumerateFiles(appPath, "*.EF.dll", SearchOption.AllDirectories);
-            var assemblys = FileUtil.LoadPathAssemblies(names);
+            var assemblies = FileUtil.LoadPathAssemblies(names);
 
             string fileName;
             Type[] allTypes;
-            foreach (Assembly assembly in assemblys)
+            foreach (Assembly assembly in assemblies)
             {
                 fileName = FileUtil.GetFileName(assembly);
                 allTypes = null;

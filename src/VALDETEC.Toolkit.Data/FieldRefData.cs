@@ -20,11 +20,11 @@ namespace VALDETEC.Toolkit.Data
         /// <param name="type">拥有参照关系的数据实体类型。</param>
         public FieldRefData(Type type)
         {
-            var ds = Attribute.GetCustomAttributes(type, typeof(FieldRefAttribute));
-            fRefFields = new List<FieldRefElement>(ds.Length);
-            foreach (var d in ds)
+            var attributes = Attribute.GetCustomAttributes(type, typeof(FieldRefAttribute));
+            fRefFields = new List<FieldRefElement>(attributes.Length);
+            foreach (var item in attributes)
             {
-                var attribute = (FieldRefAttribute)d;
+                var attribute = (FieldRefAttribute)item;
                 var element = FieldRefElement.CreateRefElement(type, attribute);
                 fRefFields.Add(element);
             }

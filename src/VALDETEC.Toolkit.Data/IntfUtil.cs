@@ -26,9 +26,9 @@ namespace VALDETEC.Toolkit.Data
                 intKey.Id = context.GetUniId<int>(obj.TableName);
             else
             {
-                IStringKey stringBaseId = obj as IStringKey;
-                if (stringBaseId != null)
-                    stringBaseId.Id = context.GetUniId<string>(obj.TableName);
+                IStringKey stringKey = obj as IStringKey;
+                if (stringKey != null)
+                    stringKey.Id = context.GetUniId<string>(obj.TableName);
             }
 
             IRecordInfo record = obj as IRecordInfo;

@@ -62,26 +62,26 @@ namespace VALDETEC.Toolkit.Data
                 subBuilder = EntityParamBuilder.CreateParamBuilder(builder, fBuilder);
             IPageDataProviderFactory<TEntity> factory = new EntityPageDataProviderFactory<TContext, TEntity>(null, subBuilder, fSortDesription);
             fList = new EntityObjectVirtualList<TEntity>(factory, fMaxBlockCount, fBlockSize);
-            if (fTempHandler != null)
+            if (fChangedHandlers != null)
             {
-                fList.Changed += fTempHandler;
+                fList.Changed += fChangedHandlers;
             }
             return fList;
         }
 
-        private EventHandler<ListChangedEventArgs> fTempHandler;
+        private EventHandler<ListChangedEventArgs> fChangedHandlers;
 
         public event EventHandler<ListChangedEventArgs> Changed
         {
             add
             {
-                fTempHandler += value;
+                fChangedHandlers += value;
                 if (fList != null)
                     fList.Changed += value;
             }
             remove
             {
-                fTempHandler -= value;
+                fChangedHandlers -= value;
                 if (fList != null)
                     fList.Changed -= value;
             }

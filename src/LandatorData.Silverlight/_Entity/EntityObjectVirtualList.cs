@@ -57,8 +57,8 @@ namespace VALDETEC.Toolkit.Data
             Attribute[] relations = Attribute.GetCustomAttributes(type, typeof(BaseTableRelationAttribute));
             foreach (var relation in relations)
             {
-                BaseTableRelationAttribute r = relation.Convert<BaseTableRelationAttribute>();
-                RelationPropertyDescriptor descriptor = new RelationPropertyDescriptor(r.TableName);
+                BaseTableRelationAttribute relationAttribute = relation.Convert<BaseTableRelationAttribute>();
+                RelationPropertyDescriptor descriptor = new RelationPropertyDescriptor(relationAttribute.TableName);
                 fPropertyCollection.Add(descriptor);
             }
         }

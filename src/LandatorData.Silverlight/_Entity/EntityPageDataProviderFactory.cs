@@ -65,19 +65,19 @@ namespace VALDETEC.Toolkit.Data
         {
             if (fIndexSqlBuilder == null) return -1;
             TkObjectContext context = null;
-            DbContext tkContext = null;
+            DbContext dbContext = null;
             try
             {
                 context = new TContext();
-                tkContext = context.CreateDbContext();
+                dbContext = context.CreateDbContext();
                 string sql = fIndexSqlBuilder.GetIndexSql(Builder, SortDescriptions, data);
-                object count = DataSetUtil.ExecuteScalar(sql, tkContext);
+                object count = DataSetUtil.ExecuteScalar(sql, dbContext);
                 return count.Value<int>();
             }
             finally
             {
-                if (tkContext != null)
-                    tkContext.Dispose();
+                if (dbContext != null)
+                    dbContext.Dispose();
                 if (context != null)
                     context.Dispose();
             }

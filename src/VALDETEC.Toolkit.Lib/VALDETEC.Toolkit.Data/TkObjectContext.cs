@@ -156,10 +156,10 @@ namespace VALDETEC.Toolkit.Data {
         }
 
         private void UpdatingObject<T>(ObjectSet<T> set, Object obj, UpdateKind kind) where T : EntityObject {
-            var updatingp = obj as IUpdatingObject;
-            if(updatingp != null) {
+            var updatingObject = obj as IUpdatingObject;
+            if(updatingObject != null) {
                 IObjectSet objectSet = new InternalObjectSet<T>(set);
-                updatingp.OnUpdating(this, objectSet, null, kind);
+                updatingObject.OnUpdating(this, objectSet, null, kind);
             }
         }
 

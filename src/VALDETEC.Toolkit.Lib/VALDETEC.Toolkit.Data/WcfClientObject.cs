@@ -140,7 +140,7 @@ namespace VALDETEC.Toolkit.Data {
         protected void SetChildData() {
             fChildDeltaList.Clear();
             foreach(var item in fDictionary.Values) {
-                item.AddToDetalDataList(fChildDeltaList);
+                item.AddToDeltaDataList(fChildDeltaList);
             }
         }
 
@@ -154,8 +154,8 @@ namespace VALDETEC.Toolkit.Data {
             Type type = GetType();
             var attrs = Attribute.GetCustomAttributes(type, typeof(BaseTableRelationAttribute));
             foreach(var attr in attrs) {
-                var value = attr.Convert<BaseTableRelationAttribute>();
-                fDictionary.Add(value.TableName, new CollectionViewItem(this, value));
+                var relationAttribute = attr.Convert<BaseTableRelationAttribute>();
+                fDictionary.Add(relationAttribute.TableName, new CollectionViewItem(this, relationAttribute));
             }
         }
     }

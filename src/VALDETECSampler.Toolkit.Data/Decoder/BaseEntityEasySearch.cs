@@ -70,37 +70,37 @@ namespace VALDETEC.Toolkit.Decoder
             return FastSearch(searchType, value, TopCount, null);
         }
 
-        internal static void GetEasySearchInfo(Type type, ref PropertyInfo fKeyInfo, ref DecoderFieldInfo fIdField, ref KeyType fKeyType, ref DecoderFieldInfo fPyField, out DecoderFieldInfo fNameField)
+        internal static void GetEasySearchInfo(Type type, ref PropertyInfo keyInfo, ref DecoderFieldInfo idField, ref KeyType keyType, ref DecoderFieldInfo pyField, out DecoderFieldInfo nameField)
         {
             var attrEntity = AttributeUtil.GetCustomAttribute<EasySearchEntityAttribute>(type);
             TkDebug.AssertNotNull(attrEntity, "dd", null);
-            fNameField = DecoderFieldInfo.CreateNameField(attrEntity.NameField);
+            nameField = DecoderFieldInfo.CreateNameField(attrEntity.NameField);
 
             if (!string.IsNullOrEmpty(attrEntity.PyField))
-                fPyField = DecoderFieldInfo.CreatePyField(attrEntity.PyField);
+                pyField = DecoderFieldInfo.CreatePyField(attrEntity.PyField);
 
             if (string.IsNullOrEmpty(attrEntity.IdField))
             {
                 if (ObjectUtil.IsSubType(typeof(IIntKey), type))
                 {
-                    fIdField = DecoderFieldInfo.CreateIntIdField();
-                    fKeyType = KeyType.IntId;
+                    idField = DecoderFieldInfo.CreateIntIdField();
+                    keyType = KeyType.IntId;
                 }
                 else if (ObjectUtil.IsSubType(typeof(IStringKey), type))
                 {
-                    fIdField = DecoderFieldInfo.CreateStringIdField();
-                    fKeyType = KeyType.StringId;
+                    idField = DecoderFieldInfo.CreateStringIdField();
+                    keyType = KeyType.StringId;
                 }
             }
             else
             {
-                fKeyInfo = type.GetProperty(attrEntity.IdField);
-                TkDebug.AssertNotNull(fKeyInfo, string.Format(ObjectUtil.SysCulture, "类型{0}中并没有定义{1}的字段，请检查EasySearchEntityAttribute的定义是否正确",
+                keyInfo = type.GetProperty(attrEntity.IdField);
+                TkDebug.AssertNotNull(keyInfo, string.Format(ObjectUtil.SysCulture, "类型{0}中并没有定义{1}的字段，请检查EasySearchEntityAttribute的定义是否正确",
                     type, attrEntity.IdField), null);
 
-                fKeyType = KeyType.Field;
+                keyType = KeyType.Field;
 
-                fIdField = new DecoderFieldInfo(attrEntity.IdField, "代码", DataSetUtil.ConvertTypeToXmlDataType(fKeyInfo.PropertyType));
+                idField = new DecoderFieldInfo(attrEntity.IdField, "代码", DataSetUtil.ConvertTypeToXmlDataType(keyInfo.PropertyType));
             }
         }
 

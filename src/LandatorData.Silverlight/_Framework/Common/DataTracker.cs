@@ -169,9 +169,9 @@ namespace VALDETEC.Toolkit.Data
             {
                 var data = item.Data;
                 list.Add(data);
-                ISerializable temp = data as ISerializable;
-                if (temp != null)
-                    temp.Serialize(state);
+                ISerializable serializable = data as ISerializable;
+                if (serializable != null)
+                    serializable.Serialize(state);
             }
             return list;
         }

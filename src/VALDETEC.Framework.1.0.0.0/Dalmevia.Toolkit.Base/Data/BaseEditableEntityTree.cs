@@ -82,11 +82,11 @@ namespace VALDETEC.Toolkit.Data
       /// <returns>对应Id的树节点。对于Id不存在的情形，抛出异常</returns>
       public override ITreeNode GetTreeNode(String id)
       {
-         var node = from EntityTreeNode<TEntity, TKey> innNode in this.fCache
+         var nodes = from EntityTreeNode<TEntity, TKey> innNode in this.fCache
                     where innNode.Entity != null && innNode.Entity.Id.Value() == id
                     select innNode;
-         TkDebug.Assert(node.Count() >= 1, String.Format("没有找到Id为{0}的树节点", id), this);
-         return node.First();
+         TkDebug.Assert(nodes.Count() >= 1, String.Format("没有找到Id为{0}的树节点", id), this);
+         return nodes.First();
       }
 
       /// <summary>
