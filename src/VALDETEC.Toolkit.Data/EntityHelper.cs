@@ -48,8 +48,7 @@ namespace VALDETEC.Toolkit.Data
         {
             using (TkObjectContext context = new TContext())
             {
-                int result = EntityParamBuilder.IsEmpty(builder) ? context.Count<TEntity>() : context.Count<TEntity>(builder);
-                return result;
+                return EntityParamBuilder.IsEmpty(builder) ? context.Count<TEntity>() : context.Count<TEntity>(builder);
             }
         }
 
@@ -82,8 +81,7 @@ namespace VALDETEC.Toolkit.Data
         {
             using (TkObjectContext context = new TContext())
             {
-                int result = context.Count<TEntity>();
-                return result;
+                return context.Count<TEntity>();
             }
         }
         #endregion

@@ -38,7 +38,7 @@ namespace VALDETEC.Toolkit.Data
             where T : EntityObject
         {
             if (fObjectSet == null)
-                fObjectSet = context.CreateObjectSet<T>(Name);;
+                fObjectSet = context.CreateObjectSet<T>(Name);
             return fObjectSet as ObjectSet<T>;
         }
         #endregion

@@ -194,18 +194,16 @@ namespace VALDETEC.Toolkit.Data
             IParamBuilder upperBuilder = CreateStartsWithSql(fieldName, XmlDataType.String, fieldName + "2", 
                 value.ToUpper(ObjectUtil.SysCulture));
             IParamBuilder pyBuilder = CreateSql(CreatePySql(fieldName, value));
-            IParamBuilder builder = CreateParamBuilderWithOr(lowerBuilder, upperBuilder, pyBuilder);
-            return builder;
+            return CreateParamBuilderWithOr(lowerBuilder, upperBuilder, pyBuilder);
         }
 
         public static IParamBuilder CreateSql(string sql)
         {
             TkDebug.AssertArgumentNullOrEmpty(sql, "sql", null);
-            InternalParamBuilder builder = new InternalParamBuilder()
+            return new InternalParamBuilder()
             {
                 Sql = sql
             };
-            return builder;
         }
 
         private static IParamBuilder LinkParamBuilder(IEnumerable<IParamBuilder> builders, StringBuilder builder, string linkOperator, int index)
@@ -233,8 +231,7 @@ namespace VALDETEC.Toolkit.Data
         public static IParamBuilder CreateParamBuilder(IEnumerable<IParamBuilder> builders)
         {
             TkDebug.AssertArgumentNull(builders, "builders", null);
-            StringBuilder builder = new StringBuilder();
-            return LinkParamBuilder(builders, builder, " AND ", 0);
+            return LinkParamBuilder(builders, new StringBuilder(), " AND ", 0);
         }
 
         public static IParamBuilder CreateParamBuilder(params IParamBuilder[] builders)
@@ -242,15 +239,13 @@ namespace VALDETEC.Toolkit.Data
             TkDebug.AssertArgumentNull(builders, "builders", null);
             if (builders.Length == 1)
                 return builders[0];
-            StringBuilder builder = new StringBuilder();
-            return LinkParamBuilder(builders, builder, " AND ", 0);
+            return LinkParamBuilder(builders, new StringBuilder(), " AND ", 0);
         }
 
         public static IParamBuilder CreateParamBuilderWithOr(IEnumerable<IParamBuilder> builders)
         {
             TkDebug.AssertArgumentNull(builders, "builders", null);
-            StringBuilder builder = new StringBuilder();
-            return LinkParamBuilder(builders, builder, " OR ", 0);
+            return LinkParamBuilder(builders, new StringBuilder(), " OR ", 0);
         }
 
         public static IParamBuilder CreateParamBuilderWithOr(params IParamBuilder[] builders)
@@ -258,8 +253,7 @@ namespace VALDETEC.Toolkit.Data
             TkDebug.AssertArgumentNull(builders, "builders", null);
             if (builders.Length == 1)
                 return builders[0];
-            StringBuilder builder = new StringBuilder();
-            return LinkParamBuilder(builders, builder, " OR ", 0);
+            return LinkParamBuilder(builders, new StringBuilder(), " OR ", 0);
         }
 
         public static ObjectParameter[] GetParams(IParamBuilder builder)
@@ -267,11 +261,9 @@ namespace VALDETEC.Toolkit.Data
             DbParameterList paramList = builder.Parameters;
             ObjectParameter[] parameters = new ObjectParameter[paramList.Count];
             int i = 0;
-            ObjectParameter parameter;
             foreach (DbParameter item in paramList.List)
             {
-                parameter = new ObjectParameter(item.FieldName, item.FieldValue);
-                parameters[i++] = parameter;
+                parameters[i++] = new ObjectParameter(item.FieldName, item.FieldValue);
             }
             return parameters;
         }

@@ -40,8 +40,7 @@ namespace VALDETEC.Toolkit.Data
         {
             Type type = ObjectUtil.QueryObject<Type>(args);
             TkDebug.AssertNotNull(type, string.Format(ObjectUtil.SysCulture, "传入的Key为{0}时，没有传入对应的Type类型", key), this);
-            EntityTypeData item = new EntityTypeData(type);
-            return item;
+            return new EntityTypeData(type);
         }
 
         public bool ForceCache

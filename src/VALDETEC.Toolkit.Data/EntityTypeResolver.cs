@@ -78,7 +78,6 @@ namespace VALDETEC.Toolkit.Data
             foreach (Assembly assembly in assemblies)
             {
                 fileName = FileUtil.GetFileName(assembly);
-                allTypes = null;
                 try
                 {
                     allTypes = assembly.GetTypes();

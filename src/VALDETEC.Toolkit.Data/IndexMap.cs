@@ -163,8 +163,7 @@ namespace VALDETEC.Toolkit.Data
 				RemovedItemCount += 1;
 				for (var j = i + 1; j < fDataList.Count; j++)
 				{
-					var tempItem = fDataList[fDataList.Keys[j]];
-					tempItem.Decrement();
+					fDataList[fDataList.Keys[j]].Decrement();
 				}
 			}
 			return dataIndex;

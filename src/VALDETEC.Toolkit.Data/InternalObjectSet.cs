@@ -26,15 +26,13 @@ namespace VALDETEC.Toolkit.Data
 
         public ObjectResult Fetch(IParamBuilder builder, SortDescriptionCollection sort)
         {
-            ObjectQuery<T> query = CreateQuery(builder, sort);
-            return query.Execute(MergeOption.AppendOnly);
+            return CreateQuery(builder, sort).Execute(MergeOption.AppendOnly);
         }
 
         // 为了DataTableHelper的GetData方法实现部分数据的缓冲，添加的函数，根据指定的projection返回IQueryable<DbDataRecord>查询结果
         public ObjectQuery<DbDataRecord> Fetch(string projection, IParamBuilder builder, SortDescriptionCollection sort)
         {
-            ObjectQuery<T> query = CreateQuery(builder, sort);
-            return query.Select(projection);
+            return CreateQuery(builder, sort).Select(projection);
         }
 
         private ObjectQuery<T> CreateQuery(IParamBuilder builder, SortDescriptionCollection sort)

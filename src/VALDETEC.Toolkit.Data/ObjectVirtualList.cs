@@ -27,8 +27,7 @@ namespace VALDETEC.Toolkit.Data
 			fPropertyCollection = new PropertyDescriptorCollection(null);
 			foreach (PropertyDescriptor descriptor in properties)
 			{
-				var item = new ObjectRefPropertyDescriptor<T>(descriptor);
-				fPropertyCollection.Add(item);
+				fPropertyCollection.Add(new ObjectRefPropertyDescriptor<T>(descriptor));
 			}
 			if (ObjectUtil.IsSubType(typeof(BaseEntityObject), type))
 			{
@@ -37,8 +36,7 @@ namespace VALDETEC.Toolkit.Data
 				foreach (var attr in attributes)
 				{
 					var relation = attr.Convert<BaseTableRelationAttribute>();
-					var item = new RelationPropertyDescriptor(relation.TableName);
-					fPropertyCollection.Add(item);
+					fPropertyCollection.Add(new RelationPropertyDescriptor(relation.TableName));
 				}
 			}
 		}

@@ -19,8 +19,7 @@ namespace VALDETEC.Toolkit.Data
         {
             foreach (var item in fList)
             {
-                EntityReference reference = item.Item3;
-                yield return reference;
+                yield return item.Item3;
             }
         }
 
@@ -60,10 +59,9 @@ namespace VALDETEC.Toolkit.Data
 
         public void LoadData()
         {
-            EntityReference reference;
             foreach (var item in fList)
             {
-                reference = item.Item3;
+                EntityReference reference = item.Item3;
                 if (!reference.IsLoaded)
                     reference.Load();
             }

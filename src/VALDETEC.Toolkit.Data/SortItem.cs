@@ -46,8 +46,7 @@ namespace VALDETEC.Toolkit.Data
         /// <returns>排序描述。</returns>
         public SortDescription CreateDescription()
         {
-            var item = new SortDescription { PropertyName = FieldName, Direction = Direction };
-            return item;
+            return new SortDescription { PropertyName = FieldName, Direction = Direction };
         }
     }
 }

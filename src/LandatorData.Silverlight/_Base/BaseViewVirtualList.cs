@@ -32,7 +32,7 @@ namespace VALDETEC.Toolkit.Data
 
             public TView CreateNewItem()
             {
-                return default(TView);
+                return null;
             }
 
             public int Count
@@ -185,8 +185,7 @@ namespace VALDETEC.Toolkit.Data
         /// <returns></returns>
         public IEnumerator<TView> GetEnumerator()
         {
-            int count;
-            count = this.Count; //当获取数量时，底层会执行查询，因此会初始化provider和matedata
+            int count = this.Count; //当获取数量时，底层会执行查询，因此会初始化provider和matedata
             for (int i = 0; i < count; i++)
             {
                 yield return this[i];
@@ -277,8 +276,7 @@ namespace VALDETEC.Toolkit.Data
         /// <param name="view"></param>
         public override void NotifyModified(object view)
         {
-            TView item = view.Convert<TView>();
-            fTracker.Modify(item);
+            fTracker.Modify(view.Convert<TView>());
         }
 
         /// <summary>
@@ -366,26 +364,22 @@ namespace VALDETEC.Toolkit.Data
 
         public override bool Contains(object value)
         {
-            TView view = AssertObject(value);
-            return Contains(view);
+            return Contains(AssertObject(value));
         }
 
         public override int IndexOf(object value)
         {
-            TView view = AssertObject(value);
-            return IndexOf(view);
+            return IndexOf(AssertObject(value));
         }
 
         public override void Insert(int index, object value)
         {
-            TView view = AssertObject(value);
-            Insert(index, view);
+            Insert(index, AssertObject(value));
         }
 
         public override void Remove(object value)
         {
-            TView view = AssertObject(value);
-            Remove(view);
+            Remove(AssertObject(value));
         }
 
         public override void RemoveAt(int index)

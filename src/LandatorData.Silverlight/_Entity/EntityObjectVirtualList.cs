@@ -51,15 +51,13 @@ namespace VALDETEC.Toolkit.Data
             fPropertyCollection = new PropertyDescriptorCollection(null);
             foreach (PropertyDescriptor item in collection)
             {
-                ObjectRefPropertyDescriptor<T> itemDescriptor = new ObjectRefPropertyDescriptor<T>(item);
-                fPropertyCollection.Add(itemDescriptor);
+                fPropertyCollection.Add(new ObjectRefPropertyDescriptor<T>(item));
             }
             Attribute[] relations = Attribute.GetCustomAttributes(type, typeof(BaseTableRelationAttribute));
             foreach (var relation in relations)
             {
                 BaseTableRelationAttribute relationAttribute = relation.Convert<BaseTableRelationAttribute>();
-                RelationPropertyDescriptor descriptor = new RelationPropertyDescriptor(relationAttribute.TableName);
-                fPropertyCollection.Add(descriptor);
+                fPropertyCollection.Add(new RelationPropertyDescriptor(relationAttribute.TableName));
             }
         }
 

@@ -17,7 +17,7 @@ namespace VALDETEC.Toolkit.Data
     /// 该类包含两个职能
     /// 1：创建一个能实现分页查询的实体值对象数组
     /// 2：产生该实体值对象在全部的查询结果中的位置
-    /// 第二个功能是EditorableCollectionView.AddNew时必须使用的，否则会发生不可预料的情况
+    /// 第二个功能是IEditableCollectionView.AddNew时必须使用的，否则会发生不可预料的情况
     /// </remarks>
     public class EntityPageDataProviderFactory<TContext, TEntity> : BaseEntityPageDataProviderFactory<TContext, TEntity>
         where TContext : TkObjectContext, new()
@@ -71,8 +71,7 @@ namespace VALDETEC.Toolkit.Data
                 context = new TContext();
                 dbContext = context.CreateDbContext();
                 string sql = fIndexSqlBuilder.GetIndexSql(Builder, SortDescriptions, data);
-                object count = DataSetUtil.ExecuteScalar(sql, dbContext);
-                return count.Value<int>();
+                return DataSetUtil.ExecuteScalar(sql, dbContext).Value<int>();
             }
             finally
             {

@@ -25,11 +25,10 @@ namespace VALDETEC.Toolkit.Data
         public override DummyObject Create(string key, params object[] args)
         {
             Type type = VALDETEC.Toolkit.Utility.ObjectUtil.QueryObject<Type>(args);
-            DummyObject dummy = new DummyObject
+            return new DummyObject
             {
                 Dummy = VALDETEC.Toolkit.Utility.ObjectUtil.CreateObject(type),
             };
-            return dummy;
         }
     }
 }

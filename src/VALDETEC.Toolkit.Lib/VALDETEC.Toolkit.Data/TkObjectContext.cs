@@ -90,8 +90,7 @@ namespace VALDETEC.Toolkit.Data {
         }
 
         public String GetEntityName(Type type) {
-            var set = ObjectSetHelper.CreateFromType(type);
-            return set.GetEntityName(this);
+            return ObjectSetHelper.CreateFromType(type).GetEntityName(this);
         }
 
         /// <summary>
@@ -100,14 +99,11 @@ namespace VALDETEC.Toolkit.Data {
         /// <typeparam name="T"></typeparam>
         /// <returns></returns>
         public ObjectSet<T> GetObjectSet<T>() where T : EntityObject {
-            var entityData = GetObjectData(typeof(T));
-
-            return entityData.GetObjectSet<T>(this);
+            return GetObjectData(typeof(T)).GetObjectSet<T>(this);
         }
 
         public ObjectQuery GetObjectSet(Type type) {
-            var set = ObjectSetHelper.CreateFromType(type);
-            return set.GetObjectSet(this);
+            return ObjectSetHelper.CreateFromType(type).GetObjectSet(this);
         }
 
         private abstract class ObjectSetHelper {
@@ -173,8 +169,7 @@ namespace VALDETEC.Toolkit.Data {
         private void UpdateData<T>(ObjectSet<T> set, IEnumerable<T> data) where T : EntityObject {
             foreach(var item in data) {
                 set.Attach(item);
-                ObjectStateEntry entry = ObjectStateManager.GetObjectStateEntry(item);
-                entry.ChangeState(EntityState.Modified);
+                ObjectStateManager.GetObjectStateEntry(item).ChangeState(EntityState.Modified);
 
                 UpdatingObject(set, item, UpdateKind.Update);
             }
@@ -270,9 +265,7 @@ namespace VALDETEC.Toolkit.Data {
                 return set.Count();
             }
 
-            var query = set.Where(builder.Sql, EntityParamBuilder.GetParams(builder));
-
-            return query.Count();
+            return set.Where(builder.Sql, EntityParamBuilder.GetParams(builder)).Count();
         }
 
         public ObjectResult<T> FetchData<T>(IParamBuilder builder, SortDescriptionCollection sort, Int32 pageIndex,
@@ -309,8 +302,7 @@ namespace VALDETEC.Toolkit.Data {
 
         public T GetUniId<T>(String name) {
             using(var context = CreateDbContext()) {
-                var result = context.GetUniId(name);
-                return result.Value<T>();
+                return context.GetUniId(name).Value<T>();
             }
         }
 

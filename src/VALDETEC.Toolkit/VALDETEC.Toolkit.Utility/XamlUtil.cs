@@ -59,9 +59,7 @@ namespace VALDETEC.Toolkit.Decoder
         {
             using (reader)
             {
-                XamlSchemaContext context = CreateContext();
-                XamlReader xamlReader = new XamlXmlReader(reader, context);
-                return LoadXaml(xamlReader);
+                return LoadXaml(new XamlXmlReader(reader, CreateContext()));
             }
         }
 
@@ -69,8 +67,7 @@ namespace VALDETEC.Toolkit.Decoder
         {
             using (TextReader stringReader = new StringReader(xml))
             {
-                XamlReader xamlReader = new XamlXmlReader(stringReader, CreateContext());
-                return LoadXaml(xamlReader);
+                return LoadXaml(new XamlXmlReader(stringReader, CreateContext()));
             }
         }
 
@@ -78,8 +75,7 @@ namespace VALDETEC.Toolkit.Decoder
         {
             using (stream)
             {
-                XamlReader xamlReader = new XamlXmlReader(stream, CreateContext());
-                return LoadXaml(xamlReader);
+                return LoadXaml(new XamlXmlReader(stream, CreateContext()));
             }
         }
     }

@@ -115,8 +115,7 @@ namespace VALDETEC.Toolkit.Decoder
     {
         protected BaseEntityEasySearch()
         {
-            var type = typeof(T);
-            GetEasySearchInfo(type, ref fKeyInfo, ref fIdField, ref fKeyType, ref fPyField, out fNameField);
+            GetEasySearchInfo(typeof(T), ref fKeyInfo, ref fIdField, ref fKeyType, ref fPyField, out fNameField);
         }
 
 

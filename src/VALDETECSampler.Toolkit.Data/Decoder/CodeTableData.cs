@@ -120,8 +120,7 @@ namespace VALDETEC.Toolkit.Decoder
         /// <returns>IList的检索结果</returns>
         protected override IList FastSearch(SearchField searchType, string value, int topCount, IEnumerable<RefEventArgs> argsList)
         {
-            IEnumerable<CodeTableRow> result = this.fData.FastSearch(searchType, value);
-            return result.Take(topCount).ToList();
+            return this.fData.FastSearch(searchType, value).Take(topCount).ToList();
         }
 
 
@@ -132,8 +131,7 @@ namespace VALDETEC.Toolkit.Decoder
         /// <returns>键值</returns>
          public override object GetValue(object item)
         {
-            CodeTableRow row = item.Convert<CodeTableRow>();
-            return row.KeyValue;
+            return item.Convert<CodeTableRow>().KeyValue;
         }
 
          public override object FindByKey(object key)
@@ -240,8 +238,7 @@ namespace VALDETEC.Toolkit.Decoder
         {
             if (key == null)
                 return null;
-            var row = this.fList.Where(item => item.KeyValue.ToString() == key.ToString()).FirstOrDefault();
-            return row;
+            return this.fList.Where(item => item.KeyValue.ToString() == key.ToString()).FirstOrDefault();
         }
     }
 
@@ -442,7 +439,7 @@ namespace VALDETEC.Toolkit.Decoder
     }
 
 
-    [CodePlugInAttribute("CodeTable", typeof(CodeTableXmlAttribute), typeof(ToolkitConfigXml))]
+    [CodePlugIn("CodeTable", typeof(CodeTableXmlAttribute), typeof(ToolkitConfigXml))]
     public sealed class CodeTableXmlTypeRegister : TypeRegister
     {
         public const string REG_NAME = "CodeTableXml";

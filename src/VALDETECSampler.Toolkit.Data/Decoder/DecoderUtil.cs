@@ -7,14 +7,13 @@ namespace VALDETEC.Toolkit.Decoder
     {
         public static bool ContainsChineseLetter(string value)
         {
-            return value.Any(c => (int)c > (int)Byte.MaxValue);
+            return value.Any(c => c > Byte.MaxValue);
         }
 
         private static bool IsLetter(char c)
         {
-            int aValue = (int)c;
-            return (aValue >= 65 && aValue <= 90)
-                || (aValue >= 97 && aValue <= 122);
+            return (c >= 'A' && c <= 'Z')
+                || (c >= 'a' && c <= 'z');
         }
 
         public static bool IsAllLetter(string value)

@@ -27,9 +27,7 @@ namespace VALDETEC.Toolkit.Decoder
             using (TContext ctx = new TContext())
             {
                 IParamBuilder pb = EntityParamBuilder.CreateEqualSql(this.IdField.FieldName, this.IdField.DataType, key);
-                var result = ctx.Query<TEntity>(pb);
-                TEntity findItem = result.Single();
-                return findItem;
+                return ctx.Query<TEntity>(pb).Single();
             }
         }
 

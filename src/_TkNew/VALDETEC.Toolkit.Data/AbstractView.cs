@@ -49,8 +49,7 @@ namespace VALDETEC.Toolkit.Data {
         }
 
         public PropertyDescriptorCollection GetProperties() {
-            PropertyDescriptorCollection collection = Owner.PropertyCollection;
-            return collection;
+            return Owner.PropertyCollection;
         }
 
         public object GetPropertyOwner(PropertyDescriptor pd) {

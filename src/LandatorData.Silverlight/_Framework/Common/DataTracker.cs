@@ -99,8 +99,7 @@ namespace VALDETEC.Toolkit.Data
             int itemIndex = item.Index;
             int count = fDataChangeTracker.Count;
             fDataChangeTracker.Add(itemIndex, state);
-            var dictionary = GetChangedData(state);
-            dictionary.Add(itemIndex, item);
+            GetChangedData(state).Add(itemIndex, item);
             if (count == 0)
             {
                 OnChanged(new ListChangedEventArgs(true));
@@ -122,8 +121,7 @@ namespace VALDETEC.Toolkit.Data
                 case EntityState.Added:
                     if (fDataChangeTracker.Remove(index))
                     {
-                        var dic = GetChangedData(state);
-                        dic.Remove(index);
+                        GetChangedData(state).Remove(index);
                         if (fDataChangeTracker.Count == 0)
                             OnChanged(new ListChangedEventArgs(false));
                     }

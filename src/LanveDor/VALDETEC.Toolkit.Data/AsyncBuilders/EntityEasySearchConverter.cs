@@ -36,8 +36,7 @@ namespace VALDETEC.Toolkit.Decoder
             String regName = value.ToString();
             try
             {
-                BaseEntityEasySearch search = PlugInFactoryManager.CreateInstance<BaseEntityEasySearch>(EntityEasySearchPlugInFactory.REG_NAME, regName);
-                return search;
+                return PlugInFactoryManager.CreateInstance<BaseEntityEasySearch>(EntityEasySearchPlugInFactory.REG_NAME, regName);
             }
             catch (Exception ex)
             {

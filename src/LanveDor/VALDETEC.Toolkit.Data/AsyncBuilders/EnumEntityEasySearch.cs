@@ -17,8 +17,7 @@ namespace VALDETEC.Toolkit.Decoder
         private Boolean fIsChineseName;
         public EnumData(Type enumType)
         {
-            Type type = enumType;
-            fMembers = type.GetFields().Select(field => new { field, member = EnumMember.CreateEnumMember(field, type) })
+            fMembers = enumType.GetFields().Select(field => new { field, member = EnumMember.CreateEnumMember(field, enumType) })
                 .Where(c => c.member != null).Select(c => c.member).ToList();
             IsChineseName = fMembers.All(item => item.IsChineseName);
         }
@@ -49,7 +48,6 @@ namespace VALDETEC.Toolkit.Decoder
 
         internal IEnumerable<EnumMember> FastSearch(EnumEntityEasySearch easySearch, String value)
         {
-            IEnumerable<EnumMember> result;
             if (String.IsNullOrEmpty(value))
             {
                 return fMembers.Take(easySearch.TopCount);
@@ -62,47 +60,39 @@ namespace VALDETEC.Toolkit.Decoder
             {
                 if (bChinese)
                 {
-                    result = fMembers.Where(item => item.Name.Contains(value));
-                    return result.Take(easySearch.TopCount);
+                    return fMembers.Where(item => item.Name.Contains(value)).Take(easySearch.TopCount);
                 }
                 else if (bAllLetter)
                 {
                     if (easySearch.UseOriginValue)
                     {
-                        result = fMembers.Where(item => item.OriginValue.StartsWith(value) || item.Py.StartsWith(value));
-                        return result.Take(easySearch.TopCount);
+                        return fMembers.Where(item => item.OriginValue.StartsWith(value) || item.Py.StartsWith(value)).Take(easySearch.TopCount);
                     }
                     else
                     {
-                        result = fMembers.Where(item => item.Py.StartsWith(value));
-                        return result.Take(easySearch.TopCount);
+                        return fMembers.Where(item => item.Py.StartsWith(value)).Take(easySearch.TopCount);
                     }
                 }
                 else
                 {
-                    result = fMembers.Where<EnumMember>(item => easySearch.UseOriginValue ? item.OriginValue.StartsWith(value) : item.Value.ToString().StartsWith(value));
-                    return result.Take(easySearch.TopCount);
+                    return fMembers.Where(item => easySearch.UseOriginValue ? item.OriginValue.StartsWith(value) : item.Value.ToString().StartsWith(value)).Take(easySearch.TopCount);
                 }
             }
             if (bChinese)
             {
-                result = fMembers.Where(item => item.Name.Contains(value));
-                return result.Take(easySearch.TopCount);
+                return fMembers.Where(item => item.Name.Contains(value)).Take(easySearch.TopCount);
             }
             else if (bAllLetter)
             {
                 if (easySearch.UseOriginValue)
                 {
-                    result = fMembers.Where(item => item.OriginValue.StartsWith(value) || item.Py.StartsWith(value) || item.Name.Contains(value));
-                    return result.Take(easySearch.TopCount);
+                    return fMembers.Where(item => item.OriginValue.StartsWith(value) || item.Py.StartsWith(value) || item.Name.Contains(value)).Take(easySearch.TopCount);
                 }
-                result = fMembers.Where(item => item.Py.StartsWith(value) || item.Name.Contains(value));
-                return result.Take(easySearch.TopCount);
+                return fMembers.Where(item => item.Py.StartsWith(value) || item.Name.Contains(value)).Take(easySearch.TopCount);
             }
             else
             {
-                result = fMembers.Where(item => (easySearch.UseOriginValue ? item.OriginValue.StartsWith(value) : item.Value.ToString().StartsWith(value)) || item.Name.Contains(value));
-                return result.Take(easySearch.TopCount);
+                return fMembers.Where(item => (easySearch.UseOriginValue ? item.OriginValue.StartsWith(value) : item.Value.ToString().StartsWith(value)) || item.Name.Contains(value)).Take(easySearch.TopCount);
             }
         }
     }
@@ -186,8 +176,7 @@ namespace VALDETEC.Toolkit.Decoder
         /// <returns>查找结果</returns>
         protected override IList FastSearch(SearchField searchType, String value, Int32 topCount, IEnumerable<RefEventArgs> argsList)
         {
-            var result = fEnumData.FastSearch(this, value).ToList();
-            return result;
+            return fEnumData.FastSearch(this, value).ToList();
         }
 
         /// <summary>
@@ -212,8 +201,7 @@ namespace VALDETEC.Toolkit.Decoder
                 return null;
             }
 
-            EnumMember member = fEnumData.Where(item => UseOriginValue ? item.OriginValue == key.ToString() : item.Value == key.Value<Int32>()).FirstOrDefault();
-            return member;
+            return fEnumData.Where(item => UseOriginValue ? item.OriginValue == key.ToString() : item.Value == key.Value<Int32>()).FirstOrDefault();
         }
     }
 

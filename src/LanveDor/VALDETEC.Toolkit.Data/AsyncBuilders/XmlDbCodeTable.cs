@@ -47,8 +47,7 @@ namespace VALDETEC.Toolkit.Decoder
             {
                 return useCache ? AlwaysCacheAttribute.Attribute : (CacheDependencyAttribute)NoCacheAttribute.Attribute;
             }
-            IConfigCreator<CacheDependencyAttribute> creator = (IConfigCreator<CacheDependencyAttribute>)cacheDependency.Convert<IConfigCreator<CacheDependencyAttribute>>();
-            return creator.CreateObject();
+            return cacheDependency.Convert<IConfigCreator<CacheDependencyAttribute>>().CreateObject();
         }
 
         /// <summary>

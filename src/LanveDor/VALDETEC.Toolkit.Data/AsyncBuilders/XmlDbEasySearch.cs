@@ -62,8 +62,7 @@ namespace VALDETEC.Toolkit.Decoder
         {
             TkDebug.ThrowIfNoGlobalVariable();
             SearchPlugInFactory factory = AbstractGlobalVariable.Current.InternalPlugInFactoryManager.GetPlugInFactory<SearchPlugInFactory>("Search");
-            ISearch search = factory.CreateInstance<ISearch>(regName);
-            return search;
+            return factory.CreateInstance<ISearch>(regName);
         }
 
         /// <summary>

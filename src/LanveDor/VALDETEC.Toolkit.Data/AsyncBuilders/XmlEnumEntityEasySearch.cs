@@ -19,8 +19,7 @@ namespace VALDETEC.Toolkit.Decoder
         public XmlEnumEntityEasySearch(EnumSearchConfigItem config)
         {
             fAttribute = new EntityEasySearchAttribute(config.RegName) { Author = config.Author, CreateDate = config.CreateDate, Description = config.Description };
-            Type type = XamlUtil.LoadXaml(config.XamlType) as Type;
-            EnumType = type;
+            EnumType = XamlUtil.LoadXaml(config.XamlType) as Type;
         }
 
         public override EntityEasySearchAttribute Attribute { get { return fAttribute; } }

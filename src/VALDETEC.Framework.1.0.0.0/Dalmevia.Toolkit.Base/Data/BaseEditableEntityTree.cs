@@ -170,7 +170,7 @@ namespace VALDETEC.Toolkit.Data
 
       public void AddChild(ITreeNode node)
       {
-         TkDebug.Assert(CurrentStatus == CollectionStatus.None, BaseEditableEntityTree<TEntity, TKey>.MULTIPLE_OPERATION_MESSAGE, this);
+         TkDebug.Assert(CurrentStatus == CollectionStatus.None, MULTIPLE_OPERATION_MESSAGE, this);
 
          this.CurrentStatus = CollectionStatus.AddingNew;
 
@@ -200,10 +200,9 @@ namespace VALDETEC.Toolkit.Data
 
       public void Delete(ITreeNode node, Boolean isRecursive)
       {
-         TkDebug.Assert(CurrentStatus == CollectionStatus.None, BaseEditableEntityTree<TEntity, TKey>.MULTIPLE_OPERATION_MESSAGE, this);
+         TkDebug.Assert(CurrentStatus == CollectionStatus.None, MULTIPLE_OPERATION_MESSAGE, this);
 
-         EntityTreeNode<TEntity, TKey> clicked = node as EntityTreeNode<TEntity, TKey>;
-         this.DoDelete(clicked, isRecursive);
+         this.DoDelete(node, isRecursive);
 
          this.Save();
       }
@@ -238,9 +237,7 @@ namespace VALDETEC.Toolkit.Data
             || this.CurrentStatus == CollectionStatus.EditingItem))
             view.EndEdit();
 
-         IChangedData<TEntity> changedData = fTracker.CreateChangedData();
-
-         this.Save(changedData);
+         this.Save(fTracker.CreateChangedData());
 
          this.Refresh();
       }

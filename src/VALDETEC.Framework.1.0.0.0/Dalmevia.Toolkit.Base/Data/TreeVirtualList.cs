@@ -36,8 +36,7 @@ namespace VALDETEC.Toolkit.Data
          this.fPropertyCollection = new PropertyDescriptorCollection(null);
          foreach (PropertyDescriptor descriptor in allPropertyDescripters)
          {
-            ObjectRefPropertyDescriptor<TEntity> newDesc = new ObjectRefPropertyDescriptor<TEntity>(descriptor);
-            this.fPropertyCollection.Add(newDesc);
+            this.fPropertyCollection.Add(new ObjectRefPropertyDescriptor<TEntity>(descriptor));
          }
       }
 
@@ -83,8 +82,7 @@ namespace VALDETEC.Toolkit.Data
 
       public AbstractView<TEntity> AddNew()
       {
-         EntityObjectView<TEntity> view = new EntityObjectView<TEntity>(this.fIndex++, this, (TEntity)Activator.CreateInstance(typeof(TEntity)));
-         return view;
+         return new EntityObjectView<TEntity>(this.fIndex++, this, new TEntity());
       }
 
       public IChangedData<TEntity> CreateChangedData()
@@ -138,8 +136,7 @@ namespace VALDETEC.Toolkit.Data
       /// <param name="view">被修改的View</param>
       public void NotifyModified(Object view)
       {
-         AbstractView<TEntity> innView = view.Convert<AbstractView<TEntity>>();
-         this.fTree.NotifyModified(innView);
+         this.fTree.NotifyModified(view.Convert<AbstractView<TEntity>>());
       }
 
       #region IEnumerable<EntityTreeNode<TEntity,TKey>> Members

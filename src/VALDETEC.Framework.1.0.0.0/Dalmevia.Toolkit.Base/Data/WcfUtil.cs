@@ -27,11 +27,9 @@ namespace VALDETEC.Toolkit.Data
          TkDebug.AssertArgumentNullOrEmpty(data, "data", null);
 
          DataContractSerializer contractSerializer = new DataContractSerializer(type, knownTypes);
-         var sr = new StringReader(data);
-         using (XmlReader reader = XmlReader.Create(sr, XmlUtil.ReaderSetting))
+         using (XmlReader reader = XmlReader.Create(new StringReader(data), XmlUtil.ReaderSetting))
          {
-            Object obj = contractSerializer.ReadObject(reader);
-            return obj;
+            return contractSerializer.ReadObject(reader);
          }
       }
 
@@ -47,8 +45,7 @@ namespace VALDETEC.Toolkit.Data
 
       public static T Deserialize<T>(String data, IEnumerable<Type> knownTypes) where T : class
       {
-         Object obj = Deserialize(typeof(T), data, knownTypes);
-         return obj.Convert<T>();
+         return Deserialize(typeof(T), data, knownTypes).Convert<T>();
       }
 
       public static String Serialize(Type type, Object obj, IEnumerable<Type> knownTypes)
@@ -58,8 +55,7 @@ namespace VALDETEC.Toolkit.Data
 
          DataContractSerializer contractSerializer = new DataContractSerializer(type, knownTypes);
          StringBuilder sb = new StringBuilder();
-         var writer = XmlWriter.Create(sb);
-         using (writer)
+         using (XmlWriter writer = XmlWriter.Create(sb))
          {
             contractSerializer.WriteObject(writer, obj);
          }
