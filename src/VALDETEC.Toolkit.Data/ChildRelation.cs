@@ -1,65 +1,67 @@
+using System.Data;
+using System.Data.Objects;
 using System.Data.Objects.DataClasses;
 
 namespace VALDETEC.Toolkit.Data
 {
     /// <summary>
-    /// 表示对象对象与子对象表的关系。
+    /// 表示对象与子对象表的关系的基类。
     /// </summary>
-    /// <typeparam name="T">子表对象的类型。</typeparam>
-    public class ChildRelation<T> : ChildRelation
-         where T : BaseEntityObject
+    public abstract class ChildRelation
     {
-        /// <summary>
-        /// 初始化 ChildRelation 类的新实例。
-        /// </summary>
-        /// <param name="parent">关系的父实体对象。</param>
-        /// <param name="relationshipName">关系的名称。</param>
-        /// <param name="targetRoleName">目标实体类型的角色名称。</param>
-        public ChildRelation(BaseEntityObject parent, string relationshipName, string targetRoleName)
-            : base(parent)
+        protected ChildRelation(BaseEntityObject parent)
         {
-            fTableName = TableNameAttribute.GetTableName(typeof(T), true);
-            RelationshipName = relationshipName;
-            TargetRoleName = targetRoleName;
+            Parent = parent;
         }
 
         /// <summary>
-        /// 获取当前实体类型的角色名称。
+        /// 关系的父实体对象
         /// </summary>
-        public string TargetRoleName
-        {
-            get;
-            private set;
-        }
+        public BaseEntityObject Parent { get; private set; }
 
         /// <summary>
-        /// 获取关系的名称。
+        /// 子表的名称
         /// </summary>
-        public string RelationshipName
-        {
-            get;
-            private set;
-        }
-
-        /// <summary>
-        /// 获取子表的名称。
-        /// </summary>
-        public override string TableName
-        {
-            get { return fTableName; }
-        }
-
-        private readonly string fTableName;
+        public abstract string TableName { get; }
 
         /// <summary>
         /// 更新子对象集合发生变化的实体对象。
         /// </summary>
-        /// <param name="context">数据操作的上下文。</param>
-        /// <param name="changedData">被更新对象关联的变化数据。</param>
-        public override void UpdateChilds(TkObjectContext context, IChangedData changedData)
+        public abstract void UpdateChilds(TkObjectContext context, IChangedData changedData);
+
+        /// <summary>
+        /// 将变化数据保存到子对象集合：新增的加入集合，修改的附加并标记修改，删除的附加后删除。
+        /// </summary>
+        public static void UpdateChildData<T>(TkObjectContext context, BaseEntityObject parent,
+            EntityCollection<T> collection, IChangedData changedData) where T : BaseEntityObject
         {
-            var collection = ((IEntityWithRelationships)Parent).RelationshipManager.GetRelatedCollection<T>(RelationshipName, TargetRoleName);
-            ChildRelation.UpdateChildData<T>(context, Parent, collection, changedData);
+            ObjectSet<T> set = context.GetObjectSet<T>();
+            IObjectSet objectSet = new InternalObjectSet<T>(set);
+            foreach (T item in changedData.AddedObjectData)
+            {
+                collection.Add(item);
+                OnUpdating(context, objectSet, parent, item, UpdateKind.Insert);
+            }
+            foreach (T item in changedData.ModifiedObjectData)
+            {
+                set.Attach(item);
+                context.ObjectStateManager.GetObjectStateEntry(item).ChangeState(EntityState.Modified);
+                OnUpdating(context, objectSet, parent, item, UpdateKind.Update);
+            }
+            foreach (T item in changedData.DeletedObjectData)
+            {
+                set.Attach(item);
+                OnUpdating(context, objectSet, parent, item, UpdateKind.Delete);
+                context.DeleteObject(item);
+            }
+        }
+
+        private static void OnUpdating(TkObjectContext context, IObjectSet objectSet, BaseEntityObject parent,
+            BaseEntityObject item, UpdateKind kind)
+        {
+            IUpdatingObject updating = item as IUpdatingObject;
+            if (updating != null)
+                updating.OnUpdating(context, objectSet, parent, kind);
         }
     }
 }
